@@ -1,0 +1,13 @@
+using Ray.Models.Models.PrintEdition;
+
+
+namespace Ray.Services.Api
+{
+    /// <summary>
+    /// Printed editions, fetched through the inherited GetAllSolr method.
+    /// </summary>
+    public class PrintedEditionService : ApiService<PrintEditionModel>
+    {
+
+    }
+}

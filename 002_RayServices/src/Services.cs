@@ -1,0 +1,275 @@
+using Newtonsoft.Json;
+using Ray.Models.Models.Api;
+using Ray.Services.Interfaces;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Text;
+
+namespace Ray.Services
+{
+    /// <summary>
+    /// Describes one request: the target URL plus extra headers added as given.
+    /// </summary>
+    public class ParamService
+    {
+        public string Url { get; set; }
+
+        public Dictionary<string, string> Header = new Dictionary<string, string>();
+    }
+
+    /// <summary>
+    /// Plain HTTP client over WebClient and HttpWebRequest. Failures become default values, false
+    /// or an empty response instead of exceptions.
+    /// </summary>
+    public class Services : IServices
+    {
+        /// <summary>
+        /// Returns default(T) on an empty body, a network error, an HTTP error or bad JSON, so
+        /// callers cannot tell these cases apart.
+        /// </summary>
+        public T Get<T>(ParamService parameters)
+        {
+            try
+            {
+                using (var client = new WebClient
+                {
+                    Encoding = Encoding.UTF8,
+                })
+                {
+                    // Get reads Header without a null check, so it must not be set to null.
+                    foreach (var i in parameters.Header.Keys)
+                        client.Headers.Add(i, parameters.Header[i]);
+                    var response = client.DownloadString(parameters.Url);
+                    if (!string.IsNullOrEmpty(response))
+                    {
+                        return JsonConvert.DeserializeObject<T>(response);
+                    }
+                    else
+                        return default(T);
+                }
+
+            }
+            catch (Exception)
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>
+        /// Sends data as a form-encoded body. Returns the deserialized body, or default(T) when the
+        /// body is empty or the call fails.
+        /// </summary>
+        public T Post<T>(ParamService param, NameValueCollection data)
+        {
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(param.Url);
+                var responseString = "";
+
+
+                if (param.Header != null)
+                {
+                    foreach (var i in param.Header)
+                    {
+                        request.Headers.Add(i.Key, i.Value);
+                    }
+                }
+
+                foreach (string key in data.Keys)
+                {
+                    // Every pair starts with "&", so the body begins with a leading "&", for
+                    // example "&username=a&password=b". Null values are sent as empty strings.
+                    responseString += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
+                }
+
+                // ASCII is enough here because every value has already been percent-escaped.
+                byte[] postBytes = Encoding.ASCII.GetBytes(responseString);
+
+                request.Method = "POST";
+
+                request.ContentType = "application/x-www-form-urlencoded";
+
+                // ContentLength must be set before the request stream is opened, and it must match
+                // the bytes written.
+                request.ContentLength = postBytes.Length;
+
+                using (var stream = request.GetRequestStream())
+                {
+                    stream.Write(postBytes, 0, postBytes.Length);
+                }
+
+                var responseObject = (HttpWebResponse)request.GetResponse();
+                using (var responseStream = responseObject.GetResponseStream())
+                using (var reader = new StreamReader(responseStream))
+                {
+                    var finalResponse = reader.ReadToEnd();
+                    if (!string.IsNullOrEmpty(finalResponse))
+                    {
+                        return JsonConvert.DeserializeObject<T>(finalResponse);
+                    }
+                    else
+                        return default(T);
+                }
+            }
+            catch (WebException ex)
+            {
+                // A 400 or 500 response still gets its body parsed as T, so an error payload can
+                // come back as a normal result. Any other failure gives default(T).
+                if (ex.Status == WebExceptionStatus.ProtocolError &&
+                 ex.Response != null)
+                {
+                    var resp = (HttpWebResponse)ex.Response;
+                    var stream = resp.GetResponseStream();
+                    if (resp.StatusCode == HttpStatusCode.BadRequest || resp.StatusCode == HttpStatusCode.InternalServerError)
+                    {
+                        using (var sr = new StreamReader(stream, true))
+                        {
+                            try
+                            {
+                                T finalResult = JsonConvert.DeserializeObject<T>(
+                                       sr.ReadToEnd());
+
+                                return finalResult;
+                            }
+                            catch (Exception)
+                            {
+                                return default(T);
+                            }
+                        }
+                    }
+                }
+
+                return default(T);
+
+            }
+        }
+
+        /// <summary>
+        /// Returns true only for a 200 response. Any other status or exception gives false.
+        /// </summary>
+        public bool PostJson(ParamService param, string json)
+        {
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(param.Url);
+                request.ContentType = "application/json";
+                request.Method = "POST";
+       
+                using (var streamWriter = new StreamWriter(request.GetRequestStream()))
+                {
+                    streamWriter.Write(json);
+                }
+
+                var httpResponse = (HttpWebResponse)request.GetResponse();
+                using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                {
+                    if (httpResponse.StatusCode == HttpStatusCode.OK)
+                    {
+                        return true;
+                    }
+                    else
+                        return false;
+
+                }
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Any body counts as success. A 400 is reported as an InternalServerError with the body as
+        /// Result. Other failures return a default ApiResponseModel.
+        /// </summary>
+        public ApiResponseModel Put(ParamService param, NameValueCollection data)
+        {
+            var returnMessage = new ApiResponseModel();
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(param.Url);
+                var responseString = "";
+
+                if (param.Header != null)
+                {
+                    foreach (var i in param.Header)
+                    {
+                        request.Headers.Add(i.Key, i.Value);
+                    }
+                }
+
+                foreach (string key in data.Keys)
+                {
+                    responseString += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
+                }
+
+                byte[] postBytes = Encoding.ASCII.GetBytes(responseString);
+
+                // HttpWebRequest sends the method name as given here.
+                request.Method = "Put";
+
+                request.ContentType = "application/x-www-form-urlencoded";
+
+                request.ContentLength = postBytes.Length;
+
+                using (var stream = request.GetRequestStream())
+                {
+                    stream.Write(postBytes, 0, postBytes.Length);
+                }
+
+                var responseObject = (HttpWebResponse)request.GetResponse();
+                using (var responseStream = responseObject.GetResponseStream())
+                using (var reader = new StreamReader(responseStream))
+                {
+                    var finalResponse = reader.ReadToEnd();
+
+                    if (!string.IsNullOrEmpty(finalResponse))
+                    {
+                        returnMessage = new ApiResponseModel
+                        {
+                            StatusCode = HttpStatusCode.OK,
+                            Success = true,
+                            Result = finalResponse
+                        };
+                    }
+                    else
+                        returnMessage = new ApiResponseModel
+                        {
+                            StatusCode = HttpStatusCode.OK,
+                            Success = true
+                        };
+                }
+
+            }
+            catch (WebException ex)
+            {
+                if (ex.Status == WebExceptionStatus.ProtocolError &&
+                    ex.Response != null)
+                {
+                    var resp = (HttpWebResponse)ex.Response;
+                    var stream = resp.GetResponseStream();
+                    if (resp.StatusCode == HttpStatusCode.BadRequest)
+                    {
+                        using (var sr = new StreamReader(stream, true))
+                        {
+                            var finalResult = sr.ReadToEnd();
+
+                            returnMessage = new ApiResponseModel
+                            {
+                                StatusCode = HttpStatusCode.InternalServerError,
+                                Success = false,
+                                Result = finalResult
+                            };
+                        }
+
+                    }
+                }
+            }
+
+            return returnMessage;
+        }
+    }
+}

@@ -8,8 +8,7 @@ namespace Ray.Services.Api
     public class SendService
     {
         /// <summary>
-        /// Returns true whenever PostJson does not throw. The success flag from the post is
-        /// ignored, so a failed send still reports true.
+        /// Returns the post's result: true only when the server accepted the segments.
         /// </summary>
         public bool SetSegments(SegmentModel segment)
         {
@@ -20,7 +19,7 @@ namespace Ray.Services.Api
                     Url = AppSettings.PostSegments,
                 };
                 var response = new Services().PostJson(parameters, JsonConvert.SerializeObject(segment));
-                return true;
+                return response;
             }
             catch
             {

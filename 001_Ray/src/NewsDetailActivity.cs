@@ -18,8 +18,6 @@ using Newtonsoft.Json;
 using Ray.Adapters;
 using Ray.Common;
 using Ray.Common.Helpers;
-using Ray.Components.Common;
-using Ray.Components.Common.Helpers;
 using Ray.Controls;
 using Ray.Helpers;
 using Ray.Models.Enums;
@@ -66,8 +64,8 @@ namespace Ray
             base.OnCreate(savedInstanceState);
 
             SetContentView(Resource.Layout.activity_news_detail);
-            newsId = Intent.GetIntExtra(Extras.NewsId.ToString(), 0);
-            Enum.TryParse(Intent.GetStringExtra(Extras.NewsTemplateType.ToString()), out newsDetailType);
+            newsId = Intent.GetIntExtra(Extras.Id.ToString(), 0);
+            Enum.TryParse(Intent.GetStringExtra(Extras.Template.ToString()), out newsDetailType);
             newsCoverImageUrl = Intent.GetStringExtra(Extras.NewsCoverImage.ToString());
             txtNewsTitle = FindViewById<TextView>(Resource.Id.txtNewsTitle);
             txtNewsDescription = FindViewById<TextView>(Resource.Id.txtNewsDescription);

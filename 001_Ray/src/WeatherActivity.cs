@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BumpTech.GlideLib;
-using Ray.Character;
 using Ray.Common;
 using Ray.Common.Helpers;
 using Ray.Helpers;

@@ -1,7 +1,6 @@
 using Android.OS;
 using Android.Widget;
 using Com.OneSignal.Abstractions;
-using Ray.Character;
 using Ray.Common;
 using Ray.Models.Enums;
 using Ray.Services.Api;

@@ -35,8 +35,9 @@ namespace Ray.Helpers
                     {
                         if (WithPositive)
                         {
-                            // PositiveAction and NegativeAction are called without null checks, so
-                            // enabling a button requires setting its action.
+                            // Here PositiveAction and NegativeAction are called without null checks,
+                            // so enabling a button requires setting its action; a dialog of the
+                            // default branch only closes when its action is null.
                             dialog.SetPositiveButton(Context.GetString(Resource.String.ContinueText), (senderAlert, args) =>
                             {
                                 PositiveAction();
@@ -103,7 +104,7 @@ namespace Ray.Helpers
                         {
                             dialog.SetPositiveButton(Context.GetString(Resource.String.AcceptText), (senderAlert, args) =>
                             {
-                                PositiveAction();
+                                PositiveAction?.Invoke();
                             });
                         }
 
@@ -111,7 +112,7 @@ namespace Ray.Helpers
                         {
                             dialog.SetNegativeButton(Context.GetString(Resource.String.NoGraciasText), (senderAlert, args) =>
                             {
-                                NegativeAction();
+                                NegativeAction?.Invoke();
                             });
                         }
 

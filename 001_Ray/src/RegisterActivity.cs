@@ -90,9 +90,8 @@ namespace Ray
 
             txtUserConfirmPassword.TextChanged += (e, x) =>
             {
-                // Compares the confirm field against itself, so this call never finds a mismatch
-                // and only clears an existing mismatch tooltip.
-                InputFieldChangeStatus(false, (int)ValidateFieldEnum.PasswordMatch, txtUserConfirmPassword, txtUserConfirmPassword);
+                // Compares the confirmation with the password, so a mismatch shows while typed.
+                InputFieldChangeStatus(false, (int)ValidateFieldEnum.PasswordMatch, txtUserConfirmPassword, txtUserPassword);
             };
 
             txtUserName.TextChanged += (e, x) =>
@@ -233,7 +232,7 @@ namespace Ray
                 return;
             }
             View tooltipView = null;
-            View viewToDismis = tooltipsViews.FirstOrDefault(v => v.Id == typeFieldValidate);
+            var viewsToDismis = tooltipsViews.Where(v => v.Id == typeFieldValidate).ToList();
 
             switch (typeFieldValidate)
             {
@@ -282,9 +281,9 @@ namespace Ray
                     break;
             }
             // A new tooltip is added without dismissing one already open for the same check, so
-            // repeated failures can stack tooltips.
+            // repeated failures can stack tooltips; once the check passes, all of them go.
             if (tooltipView != null) { tooltipsViews.Add(tooltipView); return; }
-            if (viewToDismis != null) { viewToDismis.PerformClick(); toolTipsManager.Dismiss(viewToDismis, true); tooltipsViews.Remove(viewToDismis); }
+            foreach (var viewToDismis in viewsToDismis) { viewToDismis.PerformClick(); toolTipsManager.Dismiss(viewToDismis, true); tooltipsViews.Remove(viewToDismis); }
         }
 
         /// <summary>

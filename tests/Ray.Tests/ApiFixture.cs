@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using Ray.Common;
 using RayApi;
 using Xunit;
@@ -34,6 +36,17 @@ namespace Ray.Tests
         {
             server = fixture.Server;
             AppSettings.ApiUrl = server.Url;
+        }
+
+        /// <summary>
+        /// Points the app at a loopback port where nothing listens.
+        /// </summary>
+        protected static void GoOffline()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            AppSettings.ApiUrl = $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
         }
     }
 }

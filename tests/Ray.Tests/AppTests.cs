@@ -1,13 +1,7 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Android.App;
-using Android.Content;
-using Android.Widget;
-using AndroidX.AppCompat.App;
 using Com.OneSignal;
 using Phone;
-using Ray.Common;
 using Xunit;
 
 namespace Ray.Tests
@@ -101,10 +95,7 @@ namespace Ray.Tests
         [Fact]
         public void WithoutConnectionARowShowsTheDialogAndOpensNothing()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            AppSettings.ApiUrl = $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-            listener.Stop();
+            GoOffline();
 
             var screen = Run("tap newsRecyclerView 0");
             Assert.Contains("[diálogo] Sin conexión: Revisa tu conexión a internet e inténtalo de nuevo. [Aceptar]", screen);

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Ray.Common;
 using Ray.Models.Models.Notifications;
 using Ray.Models.Models.User;
@@ -103,11 +101,7 @@ namespace Ray.Tests
         [Fact]
         public void CallsWhereNothingListensGiveNullOrFalse()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            AppSettings.ApiUrl = $"http://localhost:{port}/";
+            GoOffline();
 
             Assert.Null(new MenuService().GetHeader());
             Assert.Null(new UserService().Login(new LoginModel { Email = "a@b.c", Password = "x" }));

@@ -12,6 +12,7 @@ using Ray.Adapters;
 using Ray.Common;
 using Ray.Helpers;
 using Ray.Models.Enums;
+using Ray.Models.Models.Menu;
 using Ray.Models.Models.News;
 using Ray.Services;
 
@@ -26,7 +27,7 @@ namespace Ray
     {
         private RecyclerView newsRecyclerView;
         private NewsAdapter adapter;
-        private Models.Models.Menu.MenuItemModel shownCategory;
+        private MenuItemModel shownCategory;
         private bool isLoading;
         private bool isLastPage;
 

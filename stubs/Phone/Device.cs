@@ -49,6 +49,7 @@ namespace Phone
         public string Run(string command)
         {
             var words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (ActivityThread.Current == null) return Screen();
             try
             {
                 switch (words[0])
@@ -145,7 +146,7 @@ namespace Phone
         {
             var resId = Resources.System.GetIdentifier(id, "id", null);
             var found = Views(ActivityThread.Current?.ContentView).Where(v => v.Id == resId).ElementAtOrDefault(index);
-            return found as T ?? throw new ArgumentException($"No hay {id} {(index > 0 ? index.ToString() : "")} en pantalla.");
+            return found as T ?? throw new ArgumentException($"No hay {id}{(index > 0 ? " " + index : "")} en pantalla.");
         }
 
         /// <summary>

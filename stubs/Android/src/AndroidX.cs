@@ -48,7 +48,6 @@ namespace AndroidX.Fragment.App
     {
         public FragmentActivity Activity { get; internal set; }
         public Context Context => Activity;
-        public View View { get; private set; }
 
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -58,7 +57,7 @@ namespace AndroidX.Fragment.App
         internal View CreateView(FragmentActivity activity, ViewGroup container)
         {
             Activity = activity;
-            return View = OnCreateView(LayoutInflater.From(activity), container, null);
+            return OnCreateView(LayoutInflater.From(activity), container, null);
         }
     }
 
@@ -200,8 +199,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public void NotifyDataSetChanged() => recyclerView?.Bind();
             public void NotifyItemInserted(int position) => recyclerView?.Bind();
-            public void NotifyItemRemoved(int position) => recyclerView?.Bind();
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => recyclerView?.Bind();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

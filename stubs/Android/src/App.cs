@@ -41,7 +41,6 @@ namespace Android.Content
         public const string ActivityService = "activity";
 
         public Resources Resources => Resources.System;
-        public Context ApplicationContext => ActivityThread.Application;
 
         public string GetString(int resId)
         {
@@ -124,7 +123,7 @@ namespace Android.Content
         public Type Component { get; }
         public string Action { get; }
         public Android.Net.Uri Data { get; }
-        public string Type { get; private set; }
+        public string MimeType { get; private set; }
         public ActivityFlags Flags { get; private set; }
         public Bundle Extras { get; } = new Bundle();
 
@@ -149,7 +148,7 @@ namespace Android.Content
 
         public Intent SetType(string type)
         {
-            Type = type;
+            MimeType = type;
             return this;
         }
 
@@ -424,8 +423,11 @@ namespace Android.App
 
         public virtual void Show()
         {
-            IsShowing = true;
-            ActivityThread.Dialogs.Add(this);
+            if (!IsShowing)
+            {
+                IsShowing = true;
+                ActivityThread.Dialogs.Add(this);
+            }
         }
 
         public void Dismiss()

@@ -212,12 +212,11 @@ namespace Wdullaer.MaterialDateTimePicker.Date
     {
         IOnDateSetListener listener;
 
-        public DateTime Initial { get; private set; }
         public List<DateTime> SelectableDays { get; } = new List<DateTime>();
 
         public static DatePickerDialog NewInstance(IOnDateSetListener callBack, int year, int monthOfYear, int dayOfMonth)
         {
-            return new DatePickerDialog { listener = callBack, Initial = new DateTime(year, monthOfYear + 1, dayOfMonth) };
+            return new DatePickerDialog { listener = callBack };
         }
 
         public void SetSelectableDays(Java.Util.Calendar[] selectableDays)

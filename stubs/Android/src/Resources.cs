@@ -85,8 +85,6 @@ namespace Android.Content.Res
 
         public string GetResourceEntryName(int resid) => Name(resid).name;
 
-        public string GetResourceTypeName(int resid) => Name(resid).type;
-
         public int GetIdentifier(string name, string defType, string defPackage)
         {
             return ids.TryGetValue(defType + "/" + name, out var id) ? id : 0;
@@ -165,7 +163,7 @@ namespace Android.Views
 
         View Build(XElement element)
         {
-            var view = (View)Activator.CreateInstance(ViewType(element.Name.LocalName), context, new AttributeSet(element));
+            var view = (View)Activator.CreateInstance(ViewType(element.Name.LocalName), context, null);
             var id = (string)element.Attribute(AndroidNs + "id");
             if (id != null)
             {
@@ -200,21 +198,6 @@ namespace Android.Views
                         .Single(t => t.Name == name && typeof(View).IsAssignableFrom(t));
                 }
                 return type;
-            }
-        }
-
-        class AttributeSet : IAttributeSet
-        {
-            readonly XElement element;
-
-            public AttributeSet(XElement element)
-            {
-                this.element = element;
-            }
-
-            public string GetAttributeValue(string namespaceName, string name)
-            {
-                return (string)element.Attribute(XName.Get(name, namespaceName ?? string.Empty));
             }
         }
     }

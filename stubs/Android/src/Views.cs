@@ -37,12 +37,11 @@ namespace Android.Views
     public sealed class MotionEvent : Java.Lang.Object
     {
         public MotionEventActions Action { get; private set; }
-        public float RawX { get; private set; }
         public float RawY { get; private set; }
 
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
         {
-            return new MotionEvent { Action = action, RawX = x, RawY = y };
+            return new MotionEvent { Action = action, RawY = y };
         }
     }
 
@@ -181,11 +180,8 @@ namespace Android.Views
             {
             }
 
-            public int TopMargin { get; private set; }
-
             public void SetMargins(int left, int top, int right, int bottom)
             {
-                TopMargin = top;
             }
         }
     }
@@ -253,14 +249,12 @@ namespace Android.Widget
             }
         }
 
-        public Typeface Typeface { get; private set; }
         public int CurrentTextColor { get; private set; }
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }
 
         public void SetTypeface(Typeface tf, TypefaceStyle style)
         {
-            Typeface = tf;
         }
 
         public void SetTextColor(Color color)
@@ -632,11 +626,9 @@ namespace Android.Graphics
 
     public class Typeface : Java.Lang.Object
     {
-        public string FamilyName { get; private set; }
-
         public static Typeface Create(string familyName, TypefaceStyle style)
         {
-            return new Typeface { FamilyName = familyName };
+            return new Typeface();
         }
     }
 
@@ -701,7 +693,6 @@ namespace Android.Util
     {
         public float Density { get; set; } = 3;
         public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 1920;
     }
 
     public static class TypedValue
@@ -714,7 +705,6 @@ namespace Android.Util
 
     public interface IAttributeSet
     {
-        string GetAttributeValue(string namespaceName, string name);
     }
 
     public class Property : Java.Lang.Object

@@ -114,6 +114,22 @@ namespace Android.Content.Res
             return text.EndsWith("px") ? number : number * DisplayMetrics.Density;
         }
 
+        /// <summary>
+        /// The id that "@+id/name" or "@id/name" names.
+        /// </summary>
+        internal int IdOf(string reference)
+        {
+            return GetIdentifier(reference.Substring(reference.IndexOf('/') + 1), "id", null);
+        }
+
+        /// <summary>
+        /// The text of "@string/name", or the text itself.
+        /// </summary>
+        internal string TextOf(string value)
+        {
+            return value.StartsWith("@string/") ? GetString(GetIdentifier(value.Substring(8), "string", null)) : value;
+        }
+
         internal XDocument Load(int id)
         {
             var (type, name) = Name(id);
@@ -167,12 +183,12 @@ namespace Android.Views
             var id = (string)element.Attribute(AndroidNs + "id");
             if (id != null)
             {
-                view.Id = Resources.System.GetIdentifier(id.Substring(id.IndexOf('/') + 1), "id", null);
+                view.Id = Resources.System.IdOf(id);
             }
             var text = (string)element.Attribute(AndroidNs + "text");
             if (view is Android.Widget.TextView textView && text != null)
             {
-                textView.Text = text.StartsWith("@string/") ? Resources.System.GetString(Resources.System.GetIdentifier(text.Substring(8), "string", null)) : text;
+                textView.Text = Resources.System.TextOf(text);
             }
             view.Visibility = (string)element.Attribute(AndroidNs + "visibility") switch { "gone" => ViewStates.Gone, "invisible" => ViewStates.Invisible, _ => ViewStates.Visible };
             if (view is Android.Widget.CompoundButton button)
@@ -204,11 +220,8 @@ namespace Android.Views
 
     public class MenuInflater : Java.Lang.Object
     {
-        readonly Context context;
-
         public MenuInflater(Context context)
         {
-            this.context = context;
         }
 
         /// <summary>
@@ -219,10 +232,8 @@ namespace Android.Views
             var order = 0;
             foreach (var item in Resources.System.Load(menuRes).Root.Elements())
             {
-                var id = (string)item.Attribute(LayoutInflater.AndroidNs + "id");
-                var title = (string)item.Attribute(LayoutInflater.AndroidNs + "title");
-                menu.Add(0, Resources.System.GetIdentifier(id.Substring(id.IndexOf('/') + 1), "id", null), order++,
-                    title.StartsWith("@string/") ? context.GetString(Resources.System.GetIdentifier(title.Substring(8), "string", null)) : title);
+                menu.Add(0, Resources.System.IdOf((string)item.Attribute(LayoutInflater.AndroidNs + "id")), order++,
+                    Resources.System.TextOf((string)item.Attribute(LayoutInflater.AndroidNs + "title")));
             }
         }
     }

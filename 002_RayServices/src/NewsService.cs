@@ -64,12 +64,12 @@ namespace Ray.Services
                 // those values mean is decided inside that helper.
                 var news = GetAllSolr(new ParamService
                 {
-                    Url = AppSettings.ApiUrl + string.Format(AppSettings.GetNewsForListingHome, SolrHelper.BuildIdsForSolrQuery(layoutInstances.response.docs?.FirstOrDefault()?.AssetIds, 0, 0))
+                    Url = AppSettings.ApiUrl + string.Format(AppSettings.GetNewsForListingHome, SolrHelper.BuildIdsForSolrQuery(layoutInstances?.response?.docs?.FirstOrDefault()?.AssetIds, 0, 0))
                 })?.response?.docs?.ToList();
 
                 // The search engine returns documents in its own order, so they are re-sorted here
                 // into the order of the layout's asset ids.
-                returnList = OrderNewsByLayoutInstanceIdsResult(news, layoutInstances.response.docs?.FirstOrDefault()?.AssetIds);
+                returnList = OrderNewsByLayoutInstanceIdsResult(news, layoutInstances?.response?.docs?.FirstOrDefault()?.AssetIds);
             }
             else
             {
@@ -79,13 +79,13 @@ namespace Ray.Services
                     Url = string.Format(AppSettings.GetNodeDetail, id)
                 });
 
-                // If the node lookup fails or finds nothing, node is null and the next line
-                // throws.
-                var node = nodePropertiesResult.response.docs?.FirstOrDefault();
+                // If the node lookup fails or finds nothing, node is null and the news are listed by
+                // category name.
+                var node = nodePropertiesResult?.response?.docs?.FirstOrDefault();
 
                 // Nodes that can be laid out take their ids from the layout instance. Other nodes
                 // are listed by category name instead.
-                if (node.IsDiagrammable)
+                if (node?.IsDiagrammable == true)
                 {
 
                     var layoutInstancesResult = assetsService.GetAllSolr(new ParamService
@@ -128,7 +128,9 @@ namespace Ray.Services
         {
             var parameters = new ParamService();
             // The text is escaped before it goes into the URL. It is also wrapped in quotes, so it
-            // is matched as a phrase in each field.
+            // is matched as a phrase in each field; its own backslashes and quotes are escaped so
+            // they stay inside the phrase.
+            searchText = searchText.Replace("\\", "\\\\").Replace("\"", "\\\"");
             parameters.Url = string.Format(AppSettings.GetSearch,
                         "Title_en:\"" + Uri.EscapeDataString(searchText) + "\"^10 OR "
                         + "Keywords_en:(\"" + Uri.EscapeDataString(searchText) + "\")^5 OR "

@@ -59,8 +59,8 @@ namespace Ray.Services
         }
 
         /// <summary>
-        /// Sends data as a form-encoded body. Returns the deserialized body, or default(T) when the
-        /// body is empty or the call fails.
+        /// Sends data as a form-encoded body. Returns the deserialized body, default(T) when the call
+        /// fails, and default(T) or "" for a string when the body is empty.
         /// </summary>
         public T Post<T>(ParamService param, NameValueCollection data)
         {
@@ -111,7 +111,8 @@ namespace Ray.Services
                         return JsonConvert.DeserializeObject<T>(finalResponse);
                     }
                     else
-                        return default(T);
+                        // An empty body is a success; a string caller gets "" to tell it from a failure.
+                        return typeof(T) == typeof(string) ? (T)(object)string.Empty : default(T);
                 }
             }
             catch (WebException ex)
@@ -121,7 +122,7 @@ namespace Ray.Services
                 if (ex.Status == WebExceptionStatus.ProtocolError &&
                  ex.Response != null)
                 {
-                    var resp = (HttpWebResponse)ex.Response;
+                    using var resp = (HttpWebResponse)ex.Response;
                     var stream = resp.GetResponseStream();
                     if (resp.StatusCode == HttpStatusCode.BadRequest || resp.StatusCode == HttpStatusCode.InternalServerError)
                     {
@@ -145,6 +146,10 @@ namespace Ray.Services
                 return default(T);
 
             }
+            catch (Exception)
+            {
+                return default(T);
+            }
         }
 
         /// <summary>
@@ -157,7 +162,15 @@ namespace Ray.Services
                 var request = (HttpWebRequest)WebRequest.Create(param.Url);
                 request.ContentType = "application/json";
                 request.Method = "POST";
-       
+
+                if (param.Header != null)
+                {
+                    foreach (var i in param.Header)
+                    {
+                        request.Headers.Add(i.Key, i.Value);
+                    }
+                }
+
                 using (var streamWriter = new StreamWriter(request.GetRequestStream()))
                 {
                     streamWriter.Write(json);
@@ -249,7 +262,7 @@ namespace Ray.Services
                 if (ex.Status == WebExceptionStatus.ProtocolError &&
                     ex.Response != null)
                 {
-                    var resp = (HttpWebResponse)ex.Response;
+                    using var resp = (HttpWebResponse)ex.Response;
                     var stream = resp.GetResponseStream();
                     if (resp.StatusCode == HttpStatusCode.BadRequest)
                     {

@@ -59,7 +59,7 @@ namespace RayApi
         }
 
         /// <summary>
-        /// Splits on " OR " outside quotes and parentheses.
+        /// Splits on " OR " outside quotes and parentheses; a backslash escapes the next character.
         /// </summary>
         static List<string> SplitOr(string text)
         {
@@ -68,7 +68,8 @@ namespace RayApi
             var quoted = false;
             for (var i = 0; i < text.Length; i++)
             {
-                if (text[i] == '"') quoted = !quoted;
+                if (text[i] == '\\') i++;
+                else if (text[i] == '"') quoted = !quoted;
                 else if (!quoted && text[i] == '(') depth++;
                 else if (!quoted && text[i] == ')') depth--;
                 else if (!quoted && depth == 0 && string.CompareOrdinal(text, i, " OR ", 0, 4) == 0)

@@ -44,6 +44,9 @@ namespace Ray.Tests
             var found = new NewsService().SearchNews("Selección");
 
             Assert.Equal(new[] { 102, 106, 112 }, found.Select(x => x.Id));
+
+            // A quote the user types stays inside the phrase.
+            Assert.Equal(new[] { 102 }, new NewsService().SearchNews("gana el \"clásico").Select(x => x.Id));
         }
 
         [Fact]
@@ -107,6 +110,10 @@ namespace Ray.Tests
             Assert.Null(new UserService().Login(new LoginModel { Email = "a@b.c", Password = "x" }));
             Assert.False(new UserService().UpdateProfileUser("token", new UserModel()));
             Assert.False(new SendService().SetSegments(new SegmentModel { UserId = "u", AppId = "a" }));
+            Assert.False(new UserService().RegisterUser(new UserRegisterModel { Email = "a@b.c", Password = "x", ConfirmPassword = "x" }));
+            Assert.Null(new ThemeService().GetAll());
+            Assert.Null(new NewsService().GetByCategory(AppSettings.HomeId, 0, 0));
+            Assert.Null(new NewsService().GetByCategory(20, 0, 5, "Deportes"));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Ray.Services.Api
     {
         /// <summary>
         /// Structure holds a second JSON document inside the theme response, so it is parsed twice.
-        /// A failed request leaves response null and then throws.
+        /// A failed request gives null.
         /// </summary>
         public List<SectionsColor> GetAll()
         {
@@ -20,7 +20,7 @@ namespace Ray.Services.Api
                 Url = AppSettings.GetTheme
             });
 
-            var themeResult = JsonConvert.DeserializeObject<ThemesConfig>(response.Data.Structure);
+            var themeResult = string.IsNullOrEmpty(response?.Data?.Structure) ? null : JsonConvert.DeserializeObject<ThemesConfig>(response.Data.Structure);
 
             return themeResult?.SectionsColors;
         }

@@ -85,11 +85,11 @@ namespace Ray.Services.Api
             {
                 Url = AppSettings.RegisterUser
             };
-            // Success here means an empty response body. Any body, including a parsed error at 400
-            // or 500, counts as failure, and so does a network failure with no response.
+            // Success here means an empty response body, which Post gives as "". Any body, including
+            // a parsed error at 400 or 500, counts as failure, and so does a network failure (null).
             var response = new Services().Post<string>(parameters, ParseUserParametersToRegister(user));
 
-            return response == null;
+            return response == string.Empty;
         }
 
         public bool ForgotPassword(ForgotPasswordModel forgotPasswordUser)

@@ -35,15 +35,14 @@ namespace Ray
                 System.Threading.ThreadPool.QueueUserWorkItem(arg =>
                 {
                     // Runs on a pool thread but the UI thread waits on the event, so the screen
-                    // stays frozen until GetHeader returns; if GetHeader throws, Set is never
-                    // called and WaitOne never returns.
+                    // stays frozen until GetHeader returns.
                     header = new MenuService().GetHeader();
                     resetEvent.Set();
                 });
                 resetEvent.WaitOne();
 
-                // header.Program must not be null here; only entries with Live set get a card.
-                foreach (Program l in header.Program)
+                // A failed request lists nothing; only entries with Live set get a card.
+                foreach (Program l in header?.Program ?? Enumerable.Empty<Program>())
                 {
                     if (l.Live)
                     {

@@ -83,8 +83,7 @@ namespace Ray
             wbNewsDetail = FindViewById<WebView>(Resource.Id.wbNewsDetail);
 
             // Blocks the UI thread until the worker below signals, so everything after WaitOne can
-            // read newsModel and galleryModel as fully loaded. If the worker throws before Set,
-            // WaitOne never returns.
+            // read newsModel and galleryModel as fully loaded.
             var resetEvent = new ManualResetEvent(false);
 
             System.Threading.ThreadPool.QueueUserWorkItem(arg =>
@@ -94,15 +93,15 @@ namespace Ray
                 {
                     Url = AppSettings.ApiUrl + string.Format(AppSettings.GetNewsDetail , newsId.ToString())
                 });
-                // FirstOrDefault gives null when the search returns no document, and the gallery
-                // lookup below then dereferences it.
-                newsModel = newsResult.response.docs.FirstOrDefault();
+                // newsModel is null when the search fails or returns no document, and the screen
+                // then closes.
+                newsModel = newsResult?.response?.docs?.FirstOrDefault();
 
                 var galleryService = new GalleryService();
 
                 var galleryResult = galleryService.GetAllSolr(new ParamService()
                 {
-                    Url = string.Format(AppSettings.GetGalleries, newsModel.Galleries.FirstOrDefault())
+                    Url = string.Format(AppSettings.GetGalleries, newsModel?.Galleries?.FirstOrDefault())
                 });
 
                 // A null galleryModel is passed on to the adapter as is; the empty-list branch
@@ -114,6 +113,11 @@ namespace Ray
             });
 
             resetEvent.WaitOne();
+            if (newsModel == null)
+            {
+                Finish();
+                return;
+            }
 
             txtNewsTitle.Text = newsModel.Title_en;
             txtNewsTitle.SetTypeface(RobotoBlack, TypefaceStyle.Bold);
@@ -153,7 +157,7 @@ namespace Ray
 
             // UpdateImageSizes prepends the style block first, then RemoveRelatedNotes hides
             // related-notes blocks by adding an inline display:none.
-            wbNewsDetail.LoadData(RemoveRelatedNotes(UpdateImageSizes(newsModel.Content_en)), "text/html; charset=utf-8", "UTF-8");
+            wbNewsDetail.LoadData(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(RemoveRelatedNotes(UpdateImageSizes(newsModel.Content_en)))), "text/html; charset=utf-8", "base64");
             wbNewsDetail.Settings.JavaScriptEnabled = true;
 
             marginInFloat = Resources.GetDimension(Resource.Dimension.logo_left_margin);

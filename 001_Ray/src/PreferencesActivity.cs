@@ -84,8 +84,7 @@ namespace Ray
                     txtTitle.Text = key.Title;
                     txtTitle.SetTypeface(RobotoRegular, TypefaceStyle.Normal);
 
-                    // Matching is exact on Title here, while the change handler below matches by
-                    // substring.
+                    // Matching is exact on Title here and in the change handler below.
                     if (segments != null && segments.Topics.Contains(key.Title))
                     {
                         chk.Checked = true;
@@ -94,19 +93,15 @@ namespace Ray
                     {
                         if (chk.Checked)
                         {
-                            // Contains is a substring test, so a topic whose name contains another
-                            // topic's name stops the shorter one from being added.
-                            if (!selectedCategories.Any(x => x.Contains(chk.GetTag(Resource.Id.titleProg)?.ToString())))
+                            if (!selectedCategories.Contains(chk.GetTag(Resource.Id.titleProg)?.ToString()))
                             {
                                 selectedCategories.Add(chk.GetTag(Resource.Id.titleProg)?.ToString());
                             }
                         }
                         else
                         {
-                            if (selectedCategories.Any(x => x.Contains(chk.GetTag(Resource.Id.titleProg)?.ToString())))
+                            if (selectedCategories.Contains(chk.GetTag(Resource.Id.titleProg)?.ToString()))
                             {
-                                // Remove is exact, so the substring check above can pass while
-                                // nothing gets removed.
                                 selectedCategories.Remove(chk.GetTag(Resource.Id.titleProg)?.ToString());
                             }
                         }
@@ -159,8 +154,7 @@ namespace Ray
                 System.Threading.ManualResetEvent resetEvent = new System.Threading.ManualResetEvent(false);
                 System.Threading.ThreadPool.QueueUserWorkItem(arg =>
                 {
-                    // The UI thread blocks until SetSegments returns; an exception there leaves
-                    // WaitOne waiting forever.
+                    // The UI thread blocks until SetSegments returns.
                     saveResult = new SendService().SetSegments(segments);
                     resetEvent.Set();
                 });
@@ -190,7 +184,7 @@ namespace Ray
                     {
                         Context = this,
                         Message = GetString(Resource.String.GeneralServerError),
-                        Title = GetString(Resource.String.GeneralSuccess),
+                        Title = GetString(Resource.String.AttentionString),
                         NegativeAction = null,
                         PositiveAction = null,
                         WithNegative = false,

@@ -78,7 +78,7 @@ namespace Ray
         {
             var weekendDays = new List<Java.Util.Calendar>();
 
-            foreach(var editionItem in printedEditions.response.docs)
+            foreach(var editionItem in printedEditions?.response?.docs ?? new List<PrintEditionModel>())
             {
                 var calendar = Java.Util.Calendar.Instance;
                     calendar.Set(Java.Util.CalendarField.DayOfMonth , editionItem.MigrationDate.Day);
@@ -119,9 +119,9 @@ namespace Ray
                 var printEditioModel = new PrintEditionModel();
 
                 if(id != -1)
-                    printEditioModel = printedEditions.response.docs.FirstOrDefault(x => x.Id == id);
+                    printEditioModel = printedEditions?.response?.docs?.FirstOrDefault(x => x.Id == id);
                 else
-                    printEditioModel = printedEditions.response.docs.FirstOrDefault();
+                    printEditioModel = printedEditions?.response?.docs?.FirstOrDefault();
 
                 // With no matching edition, the previous pages are kept and shown again.
                 if(printEditioModel != null)

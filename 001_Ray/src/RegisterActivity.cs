@@ -58,8 +58,8 @@ namespace Ray
             rbtDontApply = FindViewById<RadioButton>(Resource.Id.rbtDontApply);
             TextView lblName = FindViewById<TextView>(Resource.Id.lblName);
             TextView lblSex = FindViewById<TextView>(Resource.Id.lblSex);
-            txtUserPassword.InputType = InputTypes.TextVariationPassword;
-            txtUserConfirmPassword.InputType = InputTypes.TextVariationPassword;
+            txtUserPassword.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
+            txtUserConfirmPassword.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
             lblName.SetTypeface(RobotoBold, TypefaceStyle.Bold);
             lblSex.SetTypeface(RobotoBold, TypefaceStyle.Bold);
 
@@ -134,8 +134,7 @@ namespace Ray
                     registerResult = new UserService().RegisterUser(userRegister);
                     resetEvent.Set();
                 });
-                // The UI thread blocks until RegisterUser returns; if it throws, Set is never
-                // called and the wait never ends.
+                // The UI thread blocks until RegisterUser returns.
                 resetEvent.WaitOne();
                 if (!registerResult)
                 {
@@ -147,7 +146,7 @@ namespace Ray
                         Title = GetString(Resource.String.AttentionString),
                         WithNegative = false,
                         WithPositive = true,
-                        ModalType = ModalType.Success
+                        ModalType = ModalType.Error
                     };
                     modalHelper.ShowModal();
                 }

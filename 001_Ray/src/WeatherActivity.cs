@@ -192,8 +192,15 @@ namespace Ray
                 });
                 resetevent.WaitOne();
 
+                // A failed request keeps the panel as it was.
+                if (weatherPrevision == null || !weatherPrevision.Any())
+                {
+                    HideLoading();
+                    return;
+                }
+
                 txtSeparator.Text = " | ";
-                // The first entry is treated as today; an empty result leaves this null.
+                // The first entry is treated as today.
                 var currentDayAndTemperature = this.weatherPrevision.FirstOrDefault();
                 // Temperatures are rounded up, e.g. 21.2 shows as 22°.
                 txtCurrentTemperature.Text = $"{Math.Ceiling(currentDayAndTemperature.CurrentTemperature)}°";

@@ -79,7 +79,7 @@ namespace Phone
                         break;
                     case "dialog":
                         var dialog = ActivityThread.Dialogs.OfType<AlertDialog>().LastOrDefault() ?? throw new ArgumentException("No hay un diálogo abierto.");
-                        dialog.GetButton((int)(words[1] == "positive" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick();
+                        dialog.GetButton((int)(words[1] == "positive" ? DialogButtonType.Positive : DialogButtonType.Negative))?.PerformClick();
                         break;
                     case "date":
                         var picker = ActivityThread.Dialogs.OfType<DatePickerDialog>().LastOrDefault() ?? throw new ArgumentException("No hay un calendario abierto.");
@@ -191,7 +191,7 @@ namespace Phone
                 {
                     ProgressDialog _ => "(cargando…)",
                     AlertDialog alert => $"[diálogo] {alert.Title}: {alert.Message}" + string.Concat(new[] { DialogButtonType.Positive, DialogButtonType.Negative }
-                        .Select(w => alert.GetButton((int)w)).Where(b => b.Visibility == ViewStates.Visible).Select(b => $" [{b.Text}]")),
+                        .Select(w => alert.GetButton((int)w)).Where(b => b != null).Select(b => $" [{b.Text}]")),
                     DatePickerDialog picker => "[calendario] fechas que ofrece: " + string.Join(", ", picker.SelectableDays.Select(d => d.ToString("yyyy-MM-dd"))),
                     _ => null
                 });

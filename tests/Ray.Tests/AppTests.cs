@@ -2,6 +2,7 @@ using System.Linq;
 using Android.App;
 using Com.OneSignal;
 using Phone;
+using Ray.Common;
 using Xunit;
 
 namespace Ray.Tests
@@ -75,6 +76,7 @@ namespace Ray.Tests
             Assert.Contains("imageGalleryViewpager: página 1 de 3", screen);
             Assert.Contains("photoView: https://cdn.ray.example/galerias/501-1-large.jpg", screen);
             Assert.Contains("<style>img{width:360px; height:auto;}", screen);
+            Assert.Contains("mayoría. #Presupuesto2027</p>", screen);
             Assert.Contains("<div class=\"related\" style=\"display:none\">", screen);
 
             Assert.Contains("(el sistema comparte: El Congreso aprueba el presupuesto de 2027. Vea la nota aquí: https://www.ray.example/101_el-congreso-aprueba-el-presupuesto-de-2027)", Run("tap shareButton"));
@@ -101,6 +103,24 @@ namespace Ray.Tests
             Assert.Contains("[diálogo] Sin conexión: Revisa tu conexión a internet e inténtalo de nuevo. [Aceptar]", screen);
             Assert.IsType<MainActivity>(ActivityThread.Current);
             Assert.DoesNotContain("[diálogo]", Run("dialog positive"));
+        }
+
+        [Fact]
+        public void WhenTheApiFailsEachScreenStaysUp()
+        {
+            // The API still answers, but every call fails.
+            AppSettings.ApiUrl = server.Url + "caido/";
+            Assert.Contains("== MainActivity: Ray", Run("tap newsRecyclerView 1"));
+            Assert.DoesNotContain("txtTitle", Run("menu En vivo"));
+            Assert.Contains("printEditionPager: página 1 de 0", Run("back", "menu Edición impresa"));
+            Assert.Contains("== MainActivity: Ray", device.Start());
+
+            AppSettings.ApiUrl = server.Url;
+            Run("menu Clima");
+            AppSettings.ApiUrl = server.Url + "caido/";
+            var screen = Run("pick currentLocation 1");
+            Assert.Contains("txtCurrentTemperature: 22°", screen);
+            Assert.DoesNotContain("(cargando…)", screen);
         }
 
         [Fact]

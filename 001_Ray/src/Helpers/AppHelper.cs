@@ -39,8 +39,8 @@ namespace Ray.Helpers
 
         public static float ConvertPixel2Dp(Context context, int pix)
         {
-            // Px passes through unchanged, so this returns the input as a float.
-            return TypedValue.ApplyDimension(ComplexUnitType.Px, pix, context.Resources.DisplayMetrics);
+            // Converts px to dp, e.g. 25 px at density 2.5 gives 10.
+            return pix / context.Resources.DisplayMetrics.Density;
         }
 
         /// <summary>

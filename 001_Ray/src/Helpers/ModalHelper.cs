@@ -128,8 +128,8 @@ namespace Ray.Helpers
             var positiveButton = alert.GetButton((int)DialogButtonType.Positive);
             var nagativeButton = alert.GetButton((int)DialogButtonType.Negative);
 
-            positiveButton.SetAllCaps(false);
-            nagativeButton.SetAllCaps(false);
+            positiveButton?.SetAllCaps(false);
+            nagativeButton?.SetAllCaps(false);
         }
     }
 }

@@ -459,8 +459,8 @@ namespace Android.App
         }
 
         /// <summary>
-        /// The buttons exist once shown; one that was not set stays hidden. A click runs the
-        /// handler, then closes the dialog.
+        /// The buttons exist once shown; GetButton gives null for one that was not set. A click runs
+        /// the handler, then closes the dialog.
         /// </summary>
         public override void Show()
         {
@@ -487,7 +487,8 @@ namespace Android.App
 
         public Button GetButton(int whichButton)
         {
-            return whichButton == (int)DialogButtonType.Positive ? positive : whichButton == (int)DialogButtonType.Negative ? negative : null;
+            var button = whichButton == (int)DialogButtonType.Positive ? positive : whichButton == (int)DialogButtonType.Negative ? negative : null;
+            return button?.Visibility == ViewStates.Visible ? button : null;
         }
 
         public class Builder

@@ -580,13 +580,17 @@ namespace Android.Webkit
         public WebSettings Settings { get; } = new WebSettings();
 
         /// <summary>
-        /// The page it was given.
+        /// The page it shows.
         /// </summary>
         public string Data { get; private set; }
 
+        /// <summary>
+        /// Base64 data is decoded; other data is read as a data URL, so it ends at "#" and "%xx"
+        /// escapes are decoded.
+        /// </summary>
         public void LoadData(string data, string mimeType, string encoding)
         {
-            Data = data;
+            Data = encoding == "base64" ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)) : Uri.UnescapeDataString(data.Split('#')[0]);
         }
     }
 

@@ -471,11 +471,11 @@ namespace Android.App
 
         Button NewButton(DialogButtonType which)
         {
-            var button = new Button(Context) { Visibility = ViewStates.Gone };
+            Button button = null;
             foreach (var set in buttons.Where(b => b.which == (int)which))
             {
+                button ??= new Button(Context);
                 button.Text = set.text;
-                button.Visibility = ViewStates.Visible;
                 button.Click += (sender, e) =>
                 {
                     set.handler?.Invoke(this, new DialogClickEventArgs(set.which));
@@ -487,8 +487,7 @@ namespace Android.App
 
         public Button GetButton(int whichButton)
         {
-            var button = whichButton == (int)DialogButtonType.Positive ? positive : whichButton == (int)DialogButtonType.Negative ? negative : null;
-            return button?.Visibility == ViewStates.Visible ? button : null;
+            return whichButton == (int)DialogButtonType.Positive ? positive : whichButton == (int)DialogButtonType.Negative ? negative : null;
         }
 
         public class Builder

@@ -138,8 +138,7 @@ namespace Ray.Services
                         + "textSearch:(\"" + Uri.EscapeDataString(searchText) + "\")^0.1&sort=score desc"
                         );
 
-            var news = GetAllSolr(parameters)?.response?.docs;
-            return news?.ToList();
+            return GetAllSolr(parameters)?.response?.docs?.ToList();
         }
     }
 }

@@ -40,8 +40,8 @@ namespace Ray.Services
                 })
                 {
                     // Get reads Header without a null check, so it must not be set to null.
-                    foreach (var i in parameters.Header.Keys)
-                        client.Headers.Add(i, parameters.Header[i]);
+                    foreach (var key in parameters.Header.Keys)
+                        client.Headers.Add(key, parameters.Header[key]);
                     var response = client.DownloadString(parameters.Url);
                     if (!string.IsNullOrEmpty(response))
                     {
@@ -67,14 +67,14 @@ namespace Ray.Services
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(param.Url);
-                var responseString = "";
+                var postData = "";
 
 
                 if (param.Header != null)
                 {
-                    foreach (var i in param.Header)
+                    foreach (var header in param.Header)
                     {
-                        request.Headers.Add(i.Key, i.Value);
+                        request.Headers.Add(header.Key, header.Value);
                     }
                 }
 
@@ -82,11 +82,11 @@ namespace Ray.Services
                 {
                     // Every pair starts with "&", so the body begins with a leading "&", for
                     // example "&username=a&password=b". Null values are sent as empty strings.
-                    responseString += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
+                    postData += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
                 }
 
                 // ASCII is enough here because every value has already been percent-escaped.
-                byte[] postBytes = Encoding.ASCII.GetBytes(responseString);
+                byte[] postBytes = Encoding.ASCII.GetBytes(postData);
 
                 request.Method = "POST";
 
@@ -130,10 +130,8 @@ namespace Ray.Services
                         {
                             try
                             {
-                                T finalResult = JsonConvert.DeserializeObject<T>(
+                                return JsonConvert.DeserializeObject<T>(
                                        sr.ReadToEnd());
-
-                                return finalResult;
                             }
                             catch (Exception)
                             {
@@ -165,9 +163,9 @@ namespace Ray.Services
 
                 if (param.Header != null)
                 {
-                    foreach (var i in param.Header)
+                    foreach (var header in param.Header)
                     {
-                        request.Headers.Add(i.Key, i.Value);
+                        request.Headers.Add(header.Key, header.Value);
                     }
                 }
 
@@ -204,22 +202,22 @@ namespace Ray.Services
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(param.Url);
-                var responseString = "";
+                var postData = "";
 
                 if (param.Header != null)
                 {
-                    foreach (var i in param.Header)
+                    foreach (var header in param.Header)
                     {
-                        request.Headers.Add(i.Key, i.Value);
+                        request.Headers.Add(header.Key, header.Value);
                     }
                 }
 
                 foreach (string key in data.Keys)
                 {
-                    responseString += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
+                    postData += "&" + key + "=" + Uri.EscapeDataString(data[key] ?? string.Empty);
                 }
 
-                byte[] postBytes = Encoding.ASCII.GetBytes(responseString);
+                byte[] postBytes = Encoding.ASCII.GetBytes(postData);
 
                 // HttpWebRequest sends the method name as given here.
                 request.Method = "Put";

@@ -11,8 +11,7 @@ namespace Ray.Services.Api
     {
         public SolrResponse<T> GetAllSolr(ParamService parameters)
         {
-            var response = new Services().Get<SolrResponse<T>>(parameters);
-            return response;
+            return new Services().Get<SolrResponse<T>>(parameters);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace Ray.Services.Api
                 {
                     Url = AppSettings.PostSegments,
                 };
-                var response = new Services().PostJson(parameters, JsonConvert.SerializeObject(segment));
-                return response;
+                return new Services().PostJson(parameters, JsonConvert.SerializeObject(segment));
             }
             catch
             {

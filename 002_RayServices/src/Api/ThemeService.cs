@@ -13,9 +13,7 @@ namespace Ray.Services.Api
         /// </summary>
         public List<SectionsColor> GetAll()
         {
-            var headerParameters = new ParamService();
-            var service = new Services();
-            var response = service.Get<ThemeModel>(new ParamService
+            var response = new Services().Get<ThemeModel>(new ParamService
             {
                 Url = AppSettings.GetTheme
             });

@@ -104,7 +104,7 @@ namespace Ray.Services.Api
                 { "email", forgotPasswordUser.Email},
             };
 
-            var response = new Services().Post<string>(parameters, data);
+            new Services().Post<string>(parameters, data);
             // Always reports success, whatever the server returns.
             return true;
 

@@ -26,7 +26,7 @@ namespace Ray.Services.Api
         {
             var parameters = new ParamService
             {
-                Url = string.Format(AppSettings.GetAllowedCities)
+                Url = AppSettings.GetAllowedCities
             };
 
             return new Services().Get<List<string>>(parameters);

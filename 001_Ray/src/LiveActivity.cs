@@ -17,14 +17,14 @@ namespace Ray
     public class LiveActivity : BaseActivity
     {
         private HeaderModel header = new HeaderModel();
-        private LinearLayout ll;
+        private LinearLayout liveLayout;
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.layout_live);
             SetupActionbar(false, GetString(Resource.String.LiveString), true);
             AnalyticsHelper.TrackScreen(this, "En vivo");
-            ll = FindViewById<LinearLayout>(Resource.Id.ll_live);
+            liveLayout = FindViewById<LinearLayout>(Resource.Id.ll_live);
 
             ShowLoading(false);
             // The header fetch runs inside a 500 ms delayed post so the loading indicator can
@@ -42,23 +42,22 @@ namespace Ray
                 resetEvent.WaitOne();
 
                 // A failed request lists nothing; only entries with Live set get a card.
-                foreach (Program l in header?.Program ?? Enumerable.Empty<Program>())
+                foreach (Program program in header?.Program ?? Enumerable.Empty<Program>())
                 {
-                    if (l.Live)
+                    if (program.Live)
                     {
-                        var inflater = LayoutInflater;
-                        var view = inflater.Inflate(Resource.Layout.cardview_program, null);
+                        var view = LayoutInflater.Inflate(Resource.Layout.cardview_program, null);
                         var img = view.FindViewById<ImageView>(Resource.Id.img);
-                        Glide.With(this).Load(l.Image).Into(img);
+                        Glide.With(this).Load(program.Image).Into(img);
                         TextView txtTitle = view.FindViewById<TextView>(Resource.Id.txtTitle);
-                        txtTitle.Text = l.Title;
+                        txtTitle.Text = program.Title;
                         // Url wins; su is used only when Url is null or empty.
-                        img.SetTag(Resource.Id.titleExtra, string.IsNullOrEmpty(l.Url) ? l.su : l.Url);
-                        img.SetTag(Resource.Id.titleProgram, l.Title);
-                        img.SetTag(Resource.Id.titleProg, l.WifiRequired);
+                        img.SetTag(Resource.Id.titleExtra, string.IsNullOrEmpty(program.Url) ? program.su : program.Url);
+                        img.SetTag(Resource.Id.titleProgram, program.Title);
+                        img.SetTag(Resource.Id.titleProg, program.WifiRequired);
                         // Stored as a nullable bool: a null Title stores null, which the click
                         // handler reads as not radio.
-                        img.SetTag(Resource.Id.titleRadio, l.Title?.ToLower().Contains("radio"));
+                        img.SetTag(Resource.Id.titleRadio, program.Title?.ToLower().Contains("radio"));
                         img.Click += (sender, e) =>
                         {
                             // A null tag formats to an empty string, so isRadio falls back to
@@ -86,7 +85,7 @@ namespace Ray
                                 StartActivity(intent);
                             }
                         };
-                        ll.AddView(view);
+                        liveLayout.AddView(view);
                     }
                 }
                 HideLoading();

@@ -91,7 +91,7 @@ namespace Ray
                 var service = new NewsService();
                 var newsResult = service.GetAllSolr(new ParamService()
                 {
-                    Url = AppSettings.ApiUrl + string.Format(AppSettings.GetNewsDetail , newsId.ToString())
+                    Url = AppSettings.ApiUrl + string.Format(AppSettings.GetNewsDetail , newsId)
                 });
                 // newsModel is null when the search fails or returns no document, and the screen
                 // then closes.
@@ -212,8 +212,7 @@ namespace Ray
                 galleryModel.Discriminator.Add("image");
             }
 
-            var pagerAdapter = new ImageGalleryAdapter(SupportFragmentManager, galleryModel, this);
-            imageGalleryViewpager.Adapter = pagerAdapter;
+            imageGalleryViewpager.Adapter = new ImageGalleryAdapter(SupportFragmentManager, galleryModel, this);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -260,8 +259,7 @@ namespace Ray
             // is 360px, with height kept proportional.
             var maxWidth = metrics.WidthPixels / 3;
             var css = "<head><style>img{width:" + maxWidth + "px; height:auto;} figure{margin-left:-5px;}</style></head>";
-            html = css + html;
-            return html;
+            return css + html;
         }
 
         private string RemoveRelatedNotes(string html)
@@ -330,11 +328,11 @@ namespace Ray
          /// Prefers MediaUrl, then the first non-empty gallery media URL, otherwise an empty
          /// string.
          /// </summary>
-         string GetVideoFromSelectedNew(NewsModel newModel)
+         string GetVideoFromSelectedNews(NewsModel news)
          {
-            var galleryImageMedia = newModel.GalleryMediaUrls.FirstOrDefault(x => !string.IsNullOrEmpty(x));
+            var galleryImageMedia = news.GalleryMediaUrls.FirstOrDefault(x => !string.IsNullOrEmpty(x));
 
-             if (string.IsNullOrEmpty(newModel.MediaUrl))
+             if (string.IsNullOrEmpty(news.MediaUrl))
              {
                  if (string.IsNullOrEmpty(galleryImageMedia))
                      return string.Empty;
@@ -342,7 +340,7 @@ namespace Ray
                  return galleryImageMedia;
              }
  
-             return newModel.MediaUrl;
+             return news.MediaUrl;
          }
      }
  }

@@ -33,10 +33,10 @@ namespace Ray
 
             SetContentView(Resource.Layout.layout_preferences);
 
-            chk_activarNotificaciones = (CheckBox)FindViewById(Resource.Id.chk_activarNotificaciones);
-            chk_receive_all = (CheckBox)FindViewById(Resource.Id.chk_receive_all);
+            chk_activarNotificaciones = FindViewById<CheckBox>(Resource.Id.chk_activarNotificaciones);
+            chk_receive_all = FindViewById<CheckBox>(Resource.Id.chk_receive_all);
 
-            Android.Widget.LinearLayout ll = FindViewById<Android.Widget.LinearLayout>(Resource.Id.ll_notifications);
+            LinearLayout notificationsLayout = FindViewById<LinearLayout>(Resource.Id.ll_notifications);
             TextView txtSubtitle = FindViewById<TextView>(Resource.Id.txtSubtitle);
 
             chk_receive_all.SetTypeface(RobotoBold, TypefaceStyle.Bold);
@@ -69,23 +69,22 @@ namespace Ray
 
             // Only menu entries without a Url get a checkbox; their Title is the topic name sent
             // to the server.
-            foreach (var key in RayApplication.appMenu)
+            foreach (var menuItem in RayApplication.appMenu)
             {
-                if (string.IsNullOrEmpty(key.Url))
+                if (string.IsNullOrEmpty(menuItem.Url))
                 {
 
-                    var inflater = this.LayoutInflater;
-                    var view = inflater.Inflate(Resource.Layout.item_notification_floats, null);
+                    var view = LayoutInflater.Inflate(Resource.Layout.item_notification_floats, null);
                     var chk = view.FindViewById<CheckBox>(Resource.Id.check_rojo);
                     TextView txtTitle = view.FindViewById<TextView>(Resource.Id.txt_notificacion);
                     // The tag holds the Title of the first menu entry with the same NodeId, which
                     // is the string added to or removed from selectedCategories.
-                    chk.SetTag(Resource.Id.titleProg, (RayApplication.appMenu.FirstOrDefault(x => x.NodeId == key.NodeId)).Title);
-                    txtTitle.Text = key.Title;
+                    chk.SetTag(Resource.Id.titleProg, RayApplication.appMenu.FirstOrDefault(x => x.NodeId == menuItem.NodeId).Title);
+                    txtTitle.Text = menuItem.Title;
                     txtTitle.SetTypeface(RobotoRegular, TypefaceStyle.Normal);
 
                     // Matching is exact on Title here and in the change handler below.
-                    if (segments != null && segments.Topics.Contains(key.Title))
+                    if (segments != null && segments.Topics.Contains(menuItem.Title))
                     {
                         chk.Checked = true;
                     }
@@ -122,17 +121,17 @@ namespace Ray
                         }
                     };
                     checkboxes.Add(chk);
-                    ll.AddView(view);
+                    notificationsLayout.AddView(view);
                 }
             }
 
             btn_save = new Button(this);
             // Width and margins are raw pixels, not dp, so the button's size differs between
             // screen densities.
-            LinearLayout.LayoutParams p = new LinearLayout.LayoutParams(700, ViewGroup.LayoutParams.WrapContent);
-            p.SetMargins(0, 100, 0, 0);
-            p.Gravity = GravityFlags.CenterHorizontal;
-            btn_save.LayoutParameters = p;
+            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(700, ViewGroup.LayoutParams.WrapContent);
+            layoutParams.SetMargins(0, 100, 0, 0);
+            layoutParams.Gravity = GravityFlags.CenterHorizontal;
+            btn_save.LayoutParameters = layoutParams;
             btn_save.Background = GetDrawable(Resource.Drawable.selector_button_actions);
             btn_save.Gravity = GravityFlags.Center;
             btn_save.SetLines(1);
@@ -195,7 +194,7 @@ namespace Ray
                 }
             };
 
-            ll.AddView(btn_save);
+            notificationsLayout.AddView(btn_save);
 
 
             // Attached after the section boxes exist, so toggling it reaches every checkbox.

@@ -39,7 +39,7 @@ namespace Ray
         List<PrintEditionPage> printEditionPages = new List<PrintEditionPage>();
         DateTime currentSelectedDate = DateTime.Now;
         int newsCategoryId;
-        private DatePickerDialog dpd;
+        private DatePickerDialog datePickerDialog;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -56,7 +56,7 @@ namespace Ray
 
             // Java calendar months are zero-based, so the current month is passed minus one. The
             // same offset is undone in OnDateSet and applied in SetupDatePicker.
-            dpd = DatePickerDialog.NewInstance(this , DateTime.Now.Year , DateTime.Now.Month - 1 , DateTime.Now.Day);
+            datePickerDialog = DatePickerDialog.NewInstance(this , DateTime.Now.Year , DateTime.Now.Month - 1 , DateTime.Now.Day);
 
             // Finish only schedules closing; the load below still runs with category 0.
             if(newsCategoryId == 0)
@@ -64,7 +64,7 @@ namespace Ray
 
             GetPrintEditionsAndSetAdapter(-1);
 
-            btnCalendar.Click += (e , x) => 
+            btnCalendar.Click += (sender , e) => 
             {
                 ShowDatePicker();
             };
@@ -76,7 +76,7 @@ namespace Ray
         /// </summary>
         void SetupDatePicker()
         {
-            var weekendDays = new List<Java.Util.Calendar>();
+            var selectableDays = new List<Java.Util.Calendar>();
 
             foreach(var editionItem in printedEditions?.response?.docs ?? new List<PrintEditionModel>())
             {
@@ -84,15 +84,15 @@ namespace Ray
                     calendar.Set(Java.Util.CalendarField.DayOfMonth , editionItem.MigrationDate.Day);
                     calendar.Set(Java.Util.CalendarField.Month , editionItem.MigrationDate.Month - 1);
                     calendar.Set(Java.Util.CalendarField.Year , editionItem.MigrationDate.Year);
-                    weekendDays.Add(calendar);
+                    selectableDays.Add(calendar);
             }
             
-            dpd.SetSelectableDays(weekendDays.ToArray());
+            datePickerDialog.SetSelectableDays(selectableDays.ToArray());
         }
 
         void ShowDatePicker()
         {
-            dpd.Show(FragmentManager , "DatePickerDialog");
+            datePickerDialog.Show(FragmentManager , "DatePickerDialog");
         }
 
         /// <summary>
@@ -116,16 +116,16 @@ namespace Ray
                     SetupDatePicker();
                 }
 
-                var printEditioModel = new PrintEditionModel();
+                var printEditionModel = new PrintEditionModel();
 
                 if(id != -1)
-                    printEditioModel = printedEditions?.response?.docs?.FirstOrDefault(x => x.Id == id);
+                    printEditionModel = printedEditions?.response?.docs?.FirstOrDefault(x => x.Id == id);
                 else
-                    printEditioModel = printedEditions?.response?.docs?.FirstOrDefault();
+                    printEditionModel = printedEditions?.response?.docs?.FirstOrDefault();
 
                 // With no matching edition, the previous pages are kept and shown again.
-                if(printEditioModel != null)
-                    printEditionPages = new PrintEditionHelper().BuildPrintEdition(printEditioModel);
+                if(printEditionModel != null)
+                    printEditionPages = new PrintEditionHelper().BuildPrintEdition(printEditionModel);
 
                 resetEvent.Set();
             });

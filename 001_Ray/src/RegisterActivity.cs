@@ -64,9 +64,9 @@ namespace Ray
             lblSex.SetTypeface(RobotoBold, TypefaceStyle.Bold);
 
 
-            rbtSex.CheckedChange += (e, x) =>
+            rbtSex.CheckedChange += (sender, e) =>
             {
-                switch (x.CheckedId)
+                switch (e.CheckedId)
                 {
                     case Resource.Id.rbtMale:
                         selectedSex = (int)Sex.Male;
@@ -83,38 +83,38 @@ namespace Ray
                 }
             };
 
-            txtUserPassword.TextChanged += (e, x) =>
+            txtUserPassword.TextChanged += (sender, e) =>
             {
                 InputFieldChangeStatus(false, (int)ValidateFieldEnum.PasswordMatch, txtUserPassword, txtUserConfirmPassword);
             };
 
-            txtUserConfirmPassword.TextChanged += (e, x) =>
+            txtUserConfirmPassword.TextChanged += (sender, e) =>
             {
                 // Compares the confirmation with the password, so a mismatch shows while typed.
                 InputFieldChangeStatus(false, (int)ValidateFieldEnum.PasswordMatch, txtUserConfirmPassword, txtUserPassword);
             };
 
-            txtUserName.TextChanged += (e, x) =>
+            txtUserName.TextChanged += (sender, e) =>
             {
                 InputFieldChangeStatus(false, (int)ValidateFieldEnum.FirstName, txtUserName);
             };
 
-            txtUserLastName.TextChanged += (e, x) =>
+            txtUserLastName.TextChanged += (sender, e) =>
             {
                 InputFieldChangeStatus(false, (int)ValidateFieldEnum.LasteName, txtUserLastName);
             };
 
-            txtUserEmail.TextChanged += (e, x) =>
+            txtUserEmail.TextChanged += (sender, e) =>
             {
                 InputFieldChangeStatus(false, (int)ValidateFieldEnum.Email, txtUserEmail);
             };
 
 
-            btnRegister.Click += (e, x) =>
+            btnRegister.Click += (sender, e) =>
             {
                 // Every check runs before returning so each invalid field shows its own tooltip at
                 // once.
-                if (!ValidateInputsFileds())
+                if (!ValidateInputsFields())
                 {
                     return;
                 }
@@ -198,7 +198,7 @@ namespace Ray
             Finish();
             OverridePendingTransition(Resource.Transition.nothing, Resource.Transition.slide_in_left_animation);
         }
-        private bool ValidateInputsFileds()
+        private bool ValidateInputsFields()
         {
             InputFieldChangeStatus(false, (int)ValidateFieldEnum.FirstName, txtUserName);
             InputFieldChangeStatus(false, (int)ValidateFieldEnum.LasteName, txtUserLastName);
@@ -231,11 +231,11 @@ namespace Ray
                 return;
             }
             View tooltipView = null;
-            var viewsToDismis = tooltipsViews.Where(v => v.Id == typeFieldValidate).ToList();
+            var viewsToDismiss = tooltipsViews.Where(v => v.Id == typeFieldValidate).ToList();
 
             switch (typeFieldValidate)
             {
-                //Cofirmar contraseña
+                //Confirmar contraseña
                 case (int)ValidateFieldEnum.PasswordMatch:
                     // Null-conditional on both sides, so a missing second field counts as a
                     // mismatch only when the first text is not null.
@@ -282,7 +282,7 @@ namespace Ray
             // A new tooltip is added without dismissing one already open for the same check, so
             // repeated failures can stack tooltips; once the check passes, all of them go.
             if (tooltipView != null) { tooltipsViews.Add(tooltipView); return; }
-            foreach (var viewToDismis in viewsToDismis) { viewToDismis.PerformClick(); toolTipsManager.Dismiss(viewToDismis, true); tooltipsViews.Remove(viewToDismis); }
+            foreach (var viewToDismiss in viewsToDismiss) { viewToDismiss.PerformClick(); toolTipsManager.Dismiss(viewToDismiss, true); tooltipsViews.Remove(viewToDismiss); }
         }
 
         /// <summary>

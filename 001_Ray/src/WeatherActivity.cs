@@ -45,7 +45,7 @@ namespace Ray
 
         private string defaultCity = string.Empty;
 
-        List<WeatherModel> weatherPrevision = new List<WeatherModel>();
+        List<WeatherModel> weatherForecast = new List<WeatherModel>();
 
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -96,7 +96,7 @@ namespace Ray
             {
                 // Blocks the UI thread until the city list is filled on a worker thread, so the
                 // adapter below is built over a populated list rather than an empty one.
-                var resetevent = new ManualResetEvent(false);
+                var resetEvent = new ManualResetEvent(false);
                 ThreadPool.QueueUserWorkItem(arg =>
                 {
                     // The allowed cities are loaded only once per application; later openings
@@ -105,9 +105,9 @@ namespace Ray
                     {
                         ((RayApplication)Application).SetAllowedCities();
                     }
-                    resetevent.Set();
+                    resetEvent.Set();
                 });
-                resetevent.WaitOne();
+                resetEvent.WaitOne();
 
                 // The saved city comes back as the spinner text, so it must match an entry of
                 // weatherCities exactly for IndexOf to find it.
@@ -184,16 +184,16 @@ namespace Ray
             // thread's fetch, so the screen is busy until the service returns.
             new Handler().PostDelayed(() =>
             {
-                var resetevent = new ManualResetEvent(false);
+                var resetEvent = new ManualResetEvent(false);
                 ThreadPool.QueueUserWorkItem(arg =>
                 {
-                    this.weatherPrevision = new WeatherService().GetByCity(this.defaultCity);
-                    resetevent.Set();
+                    this.weatherForecast = new WeatherService().GetByCity(this.defaultCity);
+                    resetEvent.Set();
                 });
-                resetevent.WaitOne();
+                resetEvent.WaitOne();
 
                 // A failed request keeps the panel as it was.
-                if (weatherPrevision == null || !weatherPrevision.Any())
+                if (weatherForecast == null || !weatherForecast.Any())
                 {
                     HideLoading();
                     return;
@@ -201,7 +201,7 @@ namespace Ray
 
                 txtSeparator.Text = " | ";
                 // The first entry is treated as today.
-                var currentDayAndTemperature = this.weatherPrevision.FirstOrDefault();
+                var currentDayAndTemperature = this.weatherForecast.FirstOrDefault();
                 // Temperatures are rounded up, e.g. 21.2 shows as 22°.
                 txtCurrentTemperature.Text = $"{Math.Ceiling(currentDayAndTemperature.CurrentTemperature)}°";
                 txtMaximumTemperature.Text = $"MAX {Math.Ceiling(currentDayAndTemperature.Maximum)}°";
@@ -212,27 +212,27 @@ namespace Ray
 
                 // Each forecast slot matches by calendar date relative to today (tomorrow, +2,
                 // +3); a slot with no matching entry keeps its previous contents.
-                var weatherOne = weatherPrevision.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(1)).FirstOrDefault();
+                var weatherOne = weatherForecast.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(1)).FirstOrDefault();
                 if (weatherOne != null)
                 {
                     txtPredictionDayOne.Text = weatherOne.DayOfWeek.FirstCharToUpper();
-                    txtPredictionTemperatureOne.Text = $"{Math.Ceiling(Convert.ToDouble(weatherOne.CurrentTemperature))}°";
+                    txtPredictionTemperatureOne.Text = $"{Math.Ceiling(weatherOne.CurrentTemperature)}°";
                     Glide.With(this).Load(weatherOne.ImageUrl).Into(imgPredictionImageOne);
                 }
 
-                var weatherTwo = weatherPrevision.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(2)).FirstOrDefault();
+                var weatherTwo = weatherForecast.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(2)).FirstOrDefault();
                 if (weatherTwo != null)
                 {
                     txtPredictionDayTwo.Text = weatherTwo.DayOfWeek.FirstCharToUpper();
-                    txtPredictionTemperatureTwo.Text = $"{Math.Ceiling(Convert.ToDouble(weatherTwo.CurrentTemperature))}°";
+                    txtPredictionTemperatureTwo.Text = $"{Math.Ceiling(weatherTwo.CurrentTemperature)}°";
                     Glide.With(this).Load(weatherTwo.ImageUrl).Into(imgPredictionImageTwo);
                 }
 
-                var weatherThree = weatherPrevision.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(3)).FirstOrDefault();
+                var weatherThree = weatherForecast.Where(x => x.DayAndDate.Date == DateTime.Now.Date.AddDays(3)).FirstOrDefault();
                 if (weatherThree != null)
                 {
                     txtPredictionDayThree.Text = weatherThree.DayOfWeek.FirstCharToUpper();
-                    txtPredictionTemperatureThree.Text = $"{Math.Ceiling(Convert.ToDouble(weatherThree.CurrentTemperature))}°";
+                    txtPredictionTemperatureThree.Text = $"{Math.Ceiling(weatherThree.CurrentTemperature)}°";
                     Glide.With(this).Load(weatherThree.ImageUrl).Into(imgPredictionImageThree);
                 }
 

@@ -48,7 +48,7 @@ namespace Ray.Helpers
         /// </summary>
         public static float GetDeviceMemory(Context context)
         {
-            long TotalMemorye = 0;
+            long totalMemory = 0;
 
             try
             {
@@ -57,15 +57,15 @@ namespace Ray.Helpers
 
                 mgr.GetMemoryInfo(info);
 
-                TotalMemorye = info.TotalMem;
+                totalMemory = info.TotalMem;
 
             }
             catch
             {
-                TotalMemorye = 0;
+                totalMemory = 0;
             }
 
-            return TotalMemorye;
+            return totalMemory;
         }
 
         public static string RemoveDiacritics(string text)

@@ -126,10 +126,10 @@ namespace Ray.Helpers
             // Buttons can be styled only after Show; a button not added comes back as null from
             // GetButton.
             var positiveButton = alert.GetButton((int)DialogButtonType.Positive);
-            var nagativeButton = alert.GetButton((int)DialogButtonType.Negative);
+            var negativeButton = alert.GetButton((int)DialogButtonType.Negative);
 
             positiveButton?.SetAllCaps(false);
-            nagativeButton?.SetAllCaps(false);
+            negativeButton?.SetAllCaps(false);
         }
     }
 }
